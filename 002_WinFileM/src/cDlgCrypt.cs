@@ -365,6 +365,7 @@ namespace WinFileM {
             if (m_bRefreshNeeded) {
                 m_cSysListView.FireRefreshNeeded();
             }
+            m_cSysListView.LVStartWatcher();
             m_cSysListView.FireWaitCursor(false);
         }
 

@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using CryptAlgorithms;
+using WinFileM;
+using Xunit;
+
+namespace WinFileM.Tests
+{
+    public class AZcryptTests : IDisposable
+    {
+        private readonly string m_strDirectory = Path.Combine(Path.GetTempPath(), "AZcryptTests" + Guid.NewGuid().ToString("N"));
+        private readonly AZcrypt m_AZcrypt = new AZcrypt();
+
+        public AZcryptTests()
+        {
+            Directory.CreateDirectory(m_strDirectory);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_strDirectory, true);
+        }
+
+        private string Write(string strName, int nLength)
+        {
+            byte[] bData = new byte[nLength];
+            new Random(nLength).NextBytes(bData);
+            string strPath = Path.Combine(m_strDirectory, strName);
+            File.WriteAllBytes(strPath, bData);
+            return strPath;
+        }
+
+        private bool Crypt(string strAlgorithm, bool bEncrypt, string strIn, string strOut, out string strMessage, string strKey, string strIV)
+        {
+            switch (strAlgorithm + bEncrypt + (strIV != null))
+            {
+                case "DESTrueFalse": return m_AZcrypt.DES_Encrypt(strIn, strOut, out strMessage, strKey);
+                case "DESFalseFalse": return m_AZcrypt.DES_Decrypt(strIn, strOut, out strMessage, strKey);
+                case "DESTrueTrue": return m_AZcrypt.DES_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
+                case "DESFalseTrue": return m_AZcrypt.DES_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
+                case "RC2TrueFalse": return m_AZcrypt.RC2_Encrypt(strIn, strOut, out strMessage, strKey);
+                case "RC2FalseFalse": return m_AZcrypt.RC2_Decrypt(strIn, strOut, out strMessage, strKey);
+                case "RC2TrueTrue": return m_AZcrypt.RC2_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
+                case "RC2FalseTrue": return m_AZcrypt.RC2_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
+                case "TDESTrueFalse": return m_AZcrypt.TDES_Encrypt(strIn, strOut, out strMessage, strKey);
+                case "TDESFalseFalse": return m_AZcrypt.TDES_Decrypt(strIn, strOut, out strMessage, strKey);
+                case "TDESTrueTrue": return m_AZcrypt.TDES_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
+                case "TDESFalseTrue": return m_AZcrypt.TDES_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
+                case "AESTrueFalse": return m_AZcrypt.AES_Encrypt(strIn, strOut, out strMessage, strKey);
+                case "AESFalseFalse": return m_AZcrypt.AES_Decrypt(strIn, strOut, out strMessage, strKey);
+                case "AESTrueTrue": return m_AZcrypt.AES_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
+                default: return m_AZcrypt.AES_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
+            }
+        }
+
+        [Theory]
+        [InlineData("DES", "k3y!", null)]
+        [InlineData("DES", "k3y!5678", "iv-of-8")]
+        [InlineData("RC2", "rc2 key", null)]
+        [InlineData("RC2", "rc2 key 16 chars", "iv for rc2")]
+        [InlineData("TDES", "triple des key 24 chars!", null)]
+        [InlineData("TDES", "triple des key 24 chars!", "tdes iv!")]
+        [InlineData("AES", "aes", null)]
+        [InlineData("AES", "aes key of exactly 32 characters", "iv of 32 characters for rijndae")]
+        public void EncryptThenDecryptWithSameKey_GivesBackTheSameBytes(string strAlgorithm, string strKey, string strIV)
+        {
+            string strMessage;
+            string strSource = Write("plain.bin", 1003);
+            if (strIV != null)
+            {
+                strKey = strKey.PadRight(strKey.Length <= 8 ? 8 : strKey.Length <= 16 ? 16 : strKey.Length <= 24 ? 24 : 32);
+                strIV = strIV.PadRight(32);
+            }
+
+            Assert.True(Crypt(strAlgorithm, true, strSource, strSource + ".enc", out strMessage, strKey, strIV), strMessage);
+            Assert.NotEqual(File.ReadAllBytes(strSource), File.ReadAllBytes(strSource + ".enc"));
+            Assert.True(Crypt(strAlgorithm, false, strSource + ".enc", strSource + ".dec", out strMessage, strKey, strIV), strMessage);
+
+            Assert.Equal(File.ReadAllBytes(strSource), File.ReadAllBytes(strSource + ".dec"));
+        }
+
+        [Fact]
+        public void ExistingOutputWeakKeyAndMissingInput_GiveFalseAndAMessage()
+        {
+            string strMessage;
+            string strSource = Write("plain.bin", 20);
+            string strExisting = Write("plain.bin.enc", 5);
+
+            Assert.False(m_AZcrypt.DES_Encrypt(strSource, strExisting, out strMessage, "key"));
+            Assert.NotEqual("", strMessage);
+            Assert.Equal(5, new FileInfo(strExisting).Length);
+
+            Assert.False(m_AZcrypt.TDES_Encrypt(strSource, strSource + ".tdes", out strMessage, "short"));
+            Assert.NotEqual("", strMessage);
+            Assert.False(File.Exists(strSource + ".tdes"));
+
+            Assert.False(m_AZcrypt.AES_Decrypt(Path.Combine(m_strDirectory, "missing.enc"), strSource + ".dec", out strMessage, "key"));
+            Assert.NotEqual("", strMessage);
+            Assert.False(File.Exists(strSource + ".dec"));
+        }
+
+        [Fact]
+        public void REFIID_GivesTheGuidsParts_AShortGroupOf8000OrMoreStaysNegative()
+        {
+            REFIID refiid = new REFIID("0123abcd-8000-FFFE-0102-a0b0c0d0e0f0");
+
+            Assert.Equal(0x0123abcd, refiid.x);
+            Assert.Equal(short.MinValue, refiid.s1);
+            Assert.Equal((short)-2, refiid.s2);
+            Assert.Equal(new byte[] { 0x01, 0x02, 0xa0, 0xb0, 0xc0, 0xd0, 0xe0, 0xf0 }, refiid.chars);
+        }
+    }
+}
