@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using CryptAlgorithms;
 using WinFileM;
 using Xunit;
@@ -30,51 +31,32 @@ namespace WinFileM.Tests
             return strPath;
         }
 
-        private bool Crypt(string strAlgorithm, bool bEncrypt, string strIn, string strOut, out string strMessage, string strKey, string strIV)
+        private bool Crypt(string strMethod, string strIn, string strOut, out string strMessage, string strKey, string strIV)
         {
-            switch (strAlgorithm + bEncrypt + (strIV != null))
-            {
-                case "DESTrueFalse": return m_AZcrypt.DES_Encrypt(strIn, strOut, out strMessage, strKey);
-                case "DESFalseFalse": return m_AZcrypt.DES_Decrypt(strIn, strOut, out strMessage, strKey);
-                case "DESTrueTrue": return m_AZcrypt.DES_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
-                case "DESFalseTrue": return m_AZcrypt.DES_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
-                case "RC2TrueFalse": return m_AZcrypt.RC2_Encrypt(strIn, strOut, out strMessage, strKey);
-                case "RC2FalseFalse": return m_AZcrypt.RC2_Decrypt(strIn, strOut, out strMessage, strKey);
-                case "RC2TrueTrue": return m_AZcrypt.RC2_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
-                case "RC2FalseTrue": return m_AZcrypt.RC2_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
-                case "TDESTrueFalse": return m_AZcrypt.TDES_Encrypt(strIn, strOut, out strMessage, strKey);
-                case "TDESFalseFalse": return m_AZcrypt.TDES_Decrypt(strIn, strOut, out strMessage, strKey);
-                case "TDESTrueTrue": return m_AZcrypt.TDES_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
-                case "TDESFalseTrue": return m_AZcrypt.TDES_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
-                case "AESTrueFalse": return m_AZcrypt.AES_Encrypt(strIn, strOut, out strMessage, strKey);
-                case "AESFalseFalse": return m_AZcrypt.AES_Decrypt(strIn, strOut, out strMessage, strKey);
-                case "AESTrueTrue": return m_AZcrypt.AES_Encrypt(strIn, strOut, out strMessage, strKey, strIV);
-                default: return m_AZcrypt.AES_Decrypt(strIn, strOut, out strMessage, strKey, strIV);
-            }
+            object[] args = strIV == null ? new object[] { strIn, strOut, null, strKey } : new object[] { strIn, strOut, null, strKey, strIV };
+            Type[] types = args.Select((arg, i) => i == 2 ? typeof(string).MakeByRefType() : typeof(string)).ToArray();
+            bool bResult = (bool)typeof(AZcrypt).GetMethod(strMethod, types).Invoke(m_AZcrypt, args);
+            strMessage = (string)args[2];
+            return bResult;
         }
 
         [Theory]
         [InlineData("DES", "k3y!", null)]
-        [InlineData("DES", "k3y!5678", "iv-of-8")]
+        [InlineData("DES", "k3y!5678", "iv-of-8!")]
         [InlineData("RC2", "rc2 key", null)]
         [InlineData("RC2", "rc2 key 16 chars", "iv for rc2")]
         [InlineData("TDES", "triple des key 24 chars!", null)]
         [InlineData("TDES", "triple des key 24 chars!", "tdes iv!")]
         [InlineData("AES", "aes", null)]
-        [InlineData("AES", "aes key of exactly 32 characters", "iv of 32 characters for rijndae")]
+        [InlineData("AES", "aes key of exactly 32 characters", "iv of 32 characters for rijndael")]
         public void EncryptThenDecryptWithSameKey_GivesBackTheSameBytes(string strAlgorithm, string strKey, string strIV)
         {
             string strMessage;
             string strSource = Write("plain.bin", 1003);
-            if (strIV != null)
-            {
-                strKey = strKey.PadRight(strKey.Length <= 8 ? 8 : strKey.Length <= 16 ? 16 : strKey.Length <= 24 ? 24 : 32);
-                strIV = strIV.PadRight(32);
-            }
 
-            Assert.True(Crypt(strAlgorithm, true, strSource, strSource + ".enc", out strMessage, strKey, strIV), strMessage);
+            Assert.True(Crypt(strAlgorithm + "_Encrypt", strSource, strSource + ".enc", out strMessage, strKey, strIV), strMessage);
             Assert.NotEqual(File.ReadAllBytes(strSource), File.ReadAllBytes(strSource + ".enc"));
-            Assert.True(Crypt(strAlgorithm, false, strSource + ".enc", strSource + ".dec", out strMessage, strKey, strIV), strMessage);
+            Assert.True(Crypt(strAlgorithm + "_Decrypt", strSource + ".enc", strSource + ".dec", out strMessage, strKey, strIV), strMessage);
 
             Assert.Equal(File.ReadAllBytes(strSource), File.ReadAllBytes(strSource + ".dec"));
         }
