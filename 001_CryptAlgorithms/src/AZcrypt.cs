@@ -111,13 +111,21 @@ namespace CryptAlgorithms
             RC2.Padding = System.Security.Cryptography.PaddingMode.Zeros;
             RC2.Mode = System.Security.Cryptography.CipherMode.CBC;
             RC2.BlockSize = RC2.LegalBlockSizes[0].MaxSize;
-            RC2.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            try	// might have an exception thrown if the key is not valid
+            {
+                RC2.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            }
+            catch (Exception exKey)
+            {
+                strMessage = exKey.Message;
+                return false;
+            }
             int nRC2BytesPerBlock = RC2.BlockSize / 8;
             RC2.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nRC2BytesPerBlock));
             string strName = RC2.GetType().BaseType.Name;
             ICryptoTransform Encrypter = RC2.CreateEncryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryReader brIn;
             try
             {
@@ -127,6 +135,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -173,13 +185,21 @@ namespace CryptAlgorithms
             RC2.Padding = System.Security.Cryptography.PaddingMode.Zeros;
             RC2.Mode = System.Security.Cryptography.CipherMode.CBC;
             RC2.BlockSize = RC2.LegalBlockSizes[0].MaxSize;
-            RC2.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            try	// might have an exception thrown if the key is not valid
+            {
+                RC2.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            }
+            catch (Exception exKey)
+            {
+                strMessage = exKey.Message;
+                return false;
+            }
             int nRC2BytesPerBlock = RC2.BlockSize / 8;
             RC2.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nRC2BytesPerBlock));
             string strName = RC2.GetType().BaseType.Name;
             ICryptoTransform Decrypter = RC2.CreateDecryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryWriter bwOut;
             try
             {
@@ -189,6 +209,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -210,21 +234,24 @@ namespace CryptAlgorithms
                 byte[] buffer = new byte[nRC2BytesPerBlock];
                 for (int i = 0; i < nBlockCount; i++)
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, buffer.Length);
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, nRead);
                     StepProgress(nRC2BytesPerBlock);
                 }
                 // Handle the last block-read, it may have extra padding?
                 if (nLast != 0)	// If not evenly divisible....
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, (int)nLast);	// Write the remainder  (int) cast is ok, nLast is a local remainder
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, Math.Min(nRead, (int)nLast));	// Write the remainder  (int) cast is ok, nLast is a local remainder
                     StepProgress(nLast);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
+                if (!csIn.HasFlushedFinalBlock)	// a read that met the end of a too short input has transformed the final block already
+                {
+                    csIn.FlushFinalBlock();
+                }
                 csIn.Flush();
                 csIn.Close();
                 bwOut.Close();
@@ -248,14 +275,22 @@ namespace CryptAlgorithms
             AES.Padding = System.Security.Cryptography.PaddingMode.Zeros;
             AES.Mode = System.Security.Cryptography.CipherMode.CBC;
             AES.BlockSize = AES.LegalBlockSizes[0].MaxSize;
-            AES.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            try	// might have an exception thrown if the key is not valid
+            {
+                AES.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            }
+            catch (Exception exKey)
+            {
+                strMessage = exKey.Message;
+                return false;
+            }
             int nAESBytesPerBlock = AES.BlockSize / 8;
             AES.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nAESBytesPerBlock));
             string strName = AES.GetType().BaseType.Name;
             strName="AES";
             ICryptoTransform Encrypter = AES.CreateEncryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryReader brIn;
             try
             {
@@ -265,6 +300,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -307,13 +346,21 @@ namespace CryptAlgorithms
             AES.Padding = System.Security.Cryptography.PaddingMode.Zeros;
             AES.Mode = System.Security.Cryptography.CipherMode.CBC;
             AES.BlockSize = AES.LegalBlockSizes[0].MaxSize;
-            AES.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            try	// might have an exception thrown if the key is not valid
+            {
+                AES.Key = System.Text.Encoding.ASCII.GetBytes(strKey);
+            }
+            catch (Exception exKey)
+            {
+                strMessage = exKey.Message;
+                return false;
+            }
             int nAESBytesPerBlock = AES.BlockSize / 8;
             AES.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nAESBytesPerBlock));
             string strName = "AES";
             ICryptoTransform Decrypter = AES.CreateDecryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryWriter bwOut;
             try
             {
@@ -323,6 +370,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -344,21 +395,24 @@ namespace CryptAlgorithms
                 byte[] buffer = new byte[nAESBytesPerBlock];
                 for (int i = 0; i < nBlockCount; i++)
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, buffer.Length);
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, nRead);
                     StepProgress(nAESBytesPerBlock);
                 }
                 // Handle the last block-read, it may have extra padding?
                 if (nLast != 0)	// If not evenly divisible....
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, (int)nLast);	// Write the remainder  (int) cast is ok, nLast is a local remainder
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, Math.Min(nRead, (int)nLast));	// Write the remainder  (int) cast is ok, nLast is a local remainder
                     StepProgress(nLast);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
+                if (!csIn.HasFlushedFinalBlock)	// a read that met the end of a too short input has transformed the final block already
+                {
+                    csIn.FlushFinalBlock();
+                }
                 csIn.Flush();
                 csIn.Close();
                 bwOut.Close();
@@ -402,7 +456,7 @@ namespace CryptAlgorithms
             strName = "TDES";
             ICryptoTransform Encrypter = TDES.CreateEncryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryReader brIn;
             try
             {
@@ -412,6 +466,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -470,7 +528,7 @@ namespace CryptAlgorithms
             strName = "TDES";
             ICryptoTransform Decrypter = TDES.CreateDecryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryWriter bwOut;
             try
             {
@@ -480,6 +538,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -501,21 +563,24 @@ namespace CryptAlgorithms
                 byte[] buffer = new byte[nTDesBytesPerBlock];
                 for (int i = 0; i < nBlockCount; i++)
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, buffer.Length);
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, nRead);
                     StepProgress(nTDesBytesPerBlock);
                 }
                 // Handle the last block-read, it may have extra padding?
                 if (nLast != 0)	// If not evenly divisible....
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, (int)nLast);	// Write the remainder  (int) cast is ok, nLast is a local remainder
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, Math.Min(nRead, (int)nLast));	// Write the remainder  (int) cast is ok, nLast is a local remainder
                     StepProgress(nLast);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
+                if (!csIn.HasFlushedFinalBlock)	// a read that met the end of a too short input has transformed the final block already
+                {
+                    csIn.FlushFinalBlock();
+                }
                 csIn.Flush();
                 csIn.Close();
                 bwOut.Close();
@@ -560,7 +625,7 @@ namespace CryptAlgorithms
 
             ICryptoTransform Encrypter = DES.CreateEncryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryReader brIn;
             try
             {
@@ -570,6 +635,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -628,7 +697,7 @@ namespace CryptAlgorithms
 
             ICryptoTransform Decrypter = DES.CreateDecryptor();
 
-            FileStream fsIn, fsOut;
+            FileStream fsIn = null, fsOut;
             BinaryWriter bwOut;
             try
             {
@@ -638,6 +707,10 @@ namespace CryptAlgorithms
             }
             catch (Exception ex)
             {
+                if (fsIn != null)
+                {
+                    fsIn.Close();
+                }
                 strMessage = ex.Message;
                 return false;
             }
@@ -658,21 +731,24 @@ namespace CryptAlgorithms
                 byte[] buffer = new byte[nDESBytesPerBlock];
                 for (int i = 0; i < nBlockCount; i++)
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, buffer.Length);
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, nRead);
                     StepProgress(nDESBytesPerBlock);
                 }
                 // Handle the last block-read, it may have extra padding?
                 if (nLast != 0)	// If not evenly divisible....
                 {
-                    csIn.Read(buffer, 0, buffer.Length);
-                    bwOut.Write(buffer, 0, (int)nLast);	// Write the remainder  (int) cast is ok, nLast is a local remainder
+                    int nRead = csIn.Read(buffer, 0, buffer.Length);
+                    bwOut.Write(buffer, 0, Math.Min(nRead, (int)nLast));	// Write the remainder  (int) cast is ok, nLast is a local remainder
                     StepProgress(nLast);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
+                if (!csIn.HasFlushedFinalBlock)	// a read that met the end of a too short input has transformed the final block already
+                {
+                    csIn.FlushFinalBlock();
+                }
                 csIn.Flush();
                 csIn.Close();
                 bwOut.Close();

@@ -62,7 +62,7 @@ namespace WinFileM.Tests
         }
 
         [Fact]
-        public void ExistingOutputWeakKeyAndMissingInput_GiveFalseAndAMessage()
+        public void ExistingOutputInvalidKeysAndMissingInput_GiveFalseAndAMessage()
         {
             string strMessage;
             string strSource = Write("plain.bin", 20);
@@ -76,9 +76,26 @@ namespace WinFileM.Tests
             Assert.NotEqual("", strMessage);
             Assert.False(File.Exists(strSource + ".tdes"));
 
+            Assert.False(m_AZcrypt.RC2_Encrypt(strSource, strSource + ".rc2", out strMessage, "key of 17 letters"));
+            Assert.NotEqual("", strMessage);
+            Assert.False(m_AZcrypt.AES_Decrypt(strExisting, strSource + ".aes", out strMessage, new string('k', 33)));
+            Assert.NotEqual("", strMessage);
+
             Assert.False(m_AZcrypt.AES_Decrypt(Path.Combine(m_strDirectory, "missing.enc"), strSource + ".dec", out strMessage, "key"));
             Assert.NotEqual("", strMessage);
             Assert.False(File.Exists(strSource + ".dec"));
+        }
+
+        [Fact]
+        public void DecryptOfAFileShorterThanTheHeader_WritesAnEmptyFileInsteadOfThrowing()
+        {
+            string strMessage;
+            string strSource = Path.Combine(m_strDirectory, "plain.txt");
+            File.WriteAllText(strSource, "first file, not a whole block");
+
+            m_AZcrypt.DES_Decrypt(strSource, strSource + ".dec", out strMessage, "key");
+
+            Assert.Equal(0, new FileInfo(strSource + ".dec").Length);
         }
 
         [Fact]
