@@ -382,19 +382,19 @@ namespace WinFileM
       DirectoryInfo[] dis;
       
       // Contents are processed before the folder itself. Failures on children are reported, but
-      // only the folder's own result is returned.
-      if (chkboxSubdirectories.Checked) {
-        fis = di.GetFiles();
-        foreach (FileInfo fi in fis) {
-          cDlgAttrib_setAttributes(fi);
-        }
-        dis = di.GetDirectories();
-        foreach (DirectoryInfo di2 in dis) {
-          cDlgAttrib_setAttributes(di2);
-        }
-      }
-
+      // only the folder's own result is returned; a folder whose contents can't be read fails.
       try {
+        if (chkboxSubdirectories.Checked) {
+          fis = di.GetFiles();
+          foreach (FileInfo fi in fis) {
+            cDlgAttrib_setAttributes(fi);
+          }
+          dis = di.GetDirectories();
+          foreach (DirectoryInfo di2 in dis) {
+            cDlgAttrib_setAttributes(di2);
+          }
+        }
+
         FileAttributes fa;
         
         fa = di.Attributes;        
@@ -411,6 +411,13 @@ namespace WinFileM
         // set system attribute
         if (chkboxSystem.Checked) {
           fa = fa | FileAttributes.System;
+        }
+        // set archive attribute; a mixed box keeps the folder's own
+        if (chkboxArchive.CheckState == CheckState.Indeterminate) {
+          fa = fa | (di.Attributes & FileAttributes.Archive);
+        }
+        else if (chkboxArchive.Checked) {
+          fa = fa | FileAttributes.Archive;
         }
         // Writing only on change keeps unchanged items untouched and the refresh flag false.
         if (fa != di.Attributes) {
@@ -444,8 +451,11 @@ namespace WinFileM
         if (chkboxSystem.Checked) {
           fa = fa | FileAttributes.System;
         }
-        // set archive attribute
-        if (chkboxArchive.Checked) {
+        // set archive attribute; a mixed box keeps the file's own
+        if (chkboxArchive.CheckState == CheckState.Indeterminate) {
+          fa = fa | (fi.Attributes & FileAttributes.Archive);
+        }
+        else if (chkboxArchive.Checked) {
           fa = fa | FileAttributes.Archive;
         }
         if (fa != fi.Attributes) {

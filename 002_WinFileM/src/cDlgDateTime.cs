@@ -693,14 +693,16 @@ namespace WinFileM
 			TimeSpan ts = new TimeSpan(0,0,1);
 			TimeSpan ts2 = new TimeSpan(1,0,0);
 			TimeSpan ts3 = new TimeSpan(-1,0,0);
+			bool bReadOnlyCleared = false;
 			try
 			{
 				// The read-only flag is cleared so the time setters can write, and it is set again
-				// after all three times.
+				// after all three times, or after a failed one.
 				string attributes = fi.Attributes.ToString();
 				if(attributes.IndexOf("ReadOnly") >= 0)
 				{
 					fi.Attributes = fi.Attributes & ~FileAttributes.ReadOnly;
+					bReadOnlyCleared = true;
 				}
 
 				if(radioButton1.Checked || radioButton2.Checked || chkboxSeconds.Checked)
@@ -795,6 +797,10 @@ namespace WinFileM
 			}
 			catch(Exception e)
 			{
+				if(bReadOnlyCleared)
+				{
+					fi.Attributes = fi.Attributes | FileAttributes.ReadOnly;
+				}
 				m_cSysListView.FireMessageHandler(e.Message,true);
 				return false;
 			}

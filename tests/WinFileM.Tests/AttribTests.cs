@@ -1,4 +1,6 @@
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Windows.Forms;
 using Xunit;
 
@@ -26,6 +28,25 @@ namespace WinFileM.Tests
             Open("menuAttributes", new[] { "a.txt" }, dlg => Click(dlg, "btnYes"));
 
             Assert.Equal(2, m_nRefreshes);
+        }
+
+        [DllImport("libc")]
+        private static extern int mkdir(byte[] bPath, int nMode);
+
+        [DllImport("libc")]
+        private static extern int rmdir(byte[] bPath);
+
+        [Fact]
+        public void SubfoldersWithAFolderThatCannotBeListed_StillChangeTheRest()
+        {
+            // a folder named in Latin-1, as copied from an old disk, can't be listed under Mono (root reads any folder)
+            byte[] bPath = Encoding.GetEncoding("iso-8859-1").GetBytes(PathOf("sub") + "/M\u00fcller\0");
+            Assert.Equal(0, mkdir(bPath, 0x1ff));
+
+            Open("menuAttributes", new[] { "sub" }, dlg => { Check(dlg, "chkboxReadOnly"); Check(dlg, "chkboxSubdirectories"); Click(dlg, "btnYes"); });
+
+            rmdir(bPath);
+            Assert.True(IsReadOnly("sub") && IsReadOnly(Path.Combine("sub", "inner.txt")));
         }
 
         [Fact]
