@@ -31,7 +31,6 @@ namespace CryptAlgorithms
                 cbLength = 0; // this is the total hdr length - just for sanity
                 strId = strId.PadRight(5);
                 strId = strId + "2.1.0.0";
-                chrId = new char[12];
                 chrId = strId.ToCharArray(0, 12);
                 nLength = nLen;
                 nReserved1 = nReserved2 = nReserved3 = nReserved4 = nReserved5 = 0;
@@ -79,7 +78,7 @@ namespace CryptAlgorithms
                 chrId[11] = (char)bHDR[15];
                 Int64 nLowOrder = (((((((Int64)bHDR[19]) * 256) + bHDR[18]) * 256) + bHDR[17]) * 256) + bHDR[16];
                 Int64 nHighOrder = (((((((Int64)bHDR[23]) * 256) + bHDR[22]) * 256) + bHDR[21]) * 256) + bHDR[20];
-                Int64 nfileLength = (Int64)(nHighOrder * (256L * 256L * 256L * 256L) + nLowOrder);
+                Int64 nfileLength = nHighOrder * (256L * 256L * 256L * 256L) + nLowOrder;
                 nLength = nfileLength;
                 return nLength;
             }
@@ -142,7 +141,7 @@ namespace CryptAlgorithms
                 strMessage = ex.Message;
                 return false;
             }
-            CryptoStream csIn = new
+            CryptoStream csOut = new
                CryptoStream(fsOut, Encrypter, CryptoStreamMode.Write);
             CRYPT_HDR crhHDR = new CRYPT_HDR(strName, fsIn.Length);
             crhHDR.Write(fsOut);
@@ -153,15 +152,15 @@ namespace CryptAlgorithms
                 for (int i = 0; i < nBlockCount; i++)
                 {
                     byte[] inData = brIn.ReadBytes(nRC2BytesPerBlock);
-                    csIn.Write(inData, 0, inData.Length);
+                    csOut.Write(inData, 0, inData.Length);
                     StepProgress(nRC2BytesPerBlock);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
-                csIn.Flush();
-                csIn.Close();
+                csOut.FlushFinalBlock();
+                csOut.Flush();
+                csOut.Close();
                 brIn.Close();
             }
             return true;
@@ -286,8 +285,7 @@ namespace CryptAlgorithms
             }
             int nAESBytesPerBlock = AES.BlockSize / 8;
             AES.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nAESBytesPerBlock));
-            string strName = AES.GetType().BaseType.Name;
-            strName="AES";
+            string strName = "AES";
             ICryptoTransform Encrypter = AES.CreateEncryptor();
 
             FileStream fsIn = null, fsOut;
@@ -307,7 +305,7 @@ namespace CryptAlgorithms
                 strMessage = ex.Message;
                 return false;
             }
-            CryptoStream csIn = new
+            CryptoStream csOut = new
                CryptoStream(fsOut, Encrypter, CryptoStreamMode.Write);
             CRYPT_HDR crhHDR = new CRYPT_HDR(strName, fsIn.Length);
             crhHDR.Write(fsOut);
@@ -318,15 +316,15 @@ namespace CryptAlgorithms
                 for (int i = 0; i < nBlockCount; i++)
                 {
                     byte[] inData = brIn.ReadBytes(nAESBytesPerBlock);
-                    csIn.Write(inData, 0, inData.Length);
+                    csOut.Write(inData, 0, inData.Length);
                     StepProgress(nAESBytesPerBlock);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
-                csIn.Flush();
-                csIn.Close();
+                csOut.FlushFinalBlock();
+                csOut.Flush();
+                csOut.Close();
                 brIn.Close();
             }
             return true;
@@ -452,8 +450,7 @@ namespace CryptAlgorithms
             }
             int nTDESBytesPerBlock = TDES.BlockSize / 8;
             TDES.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nTDESBytesPerBlock));
-            string strName = TDES.GetType().BaseType.Name;
-            strName = "TDES";
+            string strName = "TDES";
             ICryptoTransform Encrypter = TDES.CreateEncryptor();
 
             FileStream fsIn = null, fsOut;
@@ -473,7 +470,7 @@ namespace CryptAlgorithms
                 strMessage = ex.Message;
                 return false;
             }
-            CryptoStream csIn = new
+            CryptoStream csOut = new
                CryptoStream(fsOut, Encrypter, CryptoStreamMode.Write);
             CRYPT_HDR crhHDR = new CRYPT_HDR(strName, fsIn.Length);
             crhHDR.Write(fsOut);
@@ -484,15 +481,15 @@ namespace CryptAlgorithms
                 for (int i = 0; i < nBlockCount; i++)
                 {
                     byte[] inData = brIn.ReadBytes(nTDESBytesPerBlock);
-                    csIn.Write(inData, 0, inData.Length);
+                    csOut.Write(inData, 0, inData.Length);
                     StepProgress(nTDESBytesPerBlock);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
-                csIn.Flush();
-                csIn.Close();
+                csOut.FlushFinalBlock();
+                csOut.Flush();
+                csOut.Close();
                 brIn.Close();
             }
             return true;
@@ -522,10 +519,9 @@ namespace CryptAlgorithms
                 strMessage = exKey.Message;
                 return false;
             }
-            int nTDesBytesPerBlock = TDES.BlockSize / 8;
-            TDES.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nTDesBytesPerBlock));
-            string strName = TDES.GetType().BaseType.Name;
-            strName = "TDES";
+            int nTDESBytesPerBlock = TDES.BlockSize / 8;
+            TDES.IV = System.Text.Encoding.ASCII.GetBytes(strIV.Substring(0, nTDESBytesPerBlock));
+            string strName = "TDES";
             ICryptoTransform Decrypter = TDES.CreateDecryptor();
 
             FileStream fsIn = null, fsOut;
@@ -551,8 +547,8 @@ namespace CryptAlgorithms
             Int64 nfileLength = crhHDR.Read(fsIn);
 
             // Calculate the number of blocks to read
-            Int64 nBlockCount = (fsIn.Length - crhHDR.cbLength) / nTDesBytesPerBlock;
-            Int64 nLast = nfileLength % nTDesBytesPerBlock;	// does not divide evenly?
+            Int64 nBlockCount = (fsIn.Length - crhHDR.cbLength) / nTDESBytesPerBlock;
+            Int64 nLast = nfileLength % nTDESBytesPerBlock;	// does not divide evenly?
             if (nLast != 0)	// if we have a remainder, drop an extra block
             {
                 nBlockCount--;
@@ -560,12 +556,12 @@ namespace CryptAlgorithms
 
             try
             {
-                byte[] buffer = new byte[nTDesBytesPerBlock];
+                byte[] buffer = new byte[nTDESBytesPerBlock];
                 for (int i = 0; i < nBlockCount; i++)
                 {
                     int nRead = csIn.Read(buffer, 0, buffer.Length);
                     bwOut.Write(buffer, 0, nRead);
-                    StepProgress(nTDesBytesPerBlock);
+                    StepProgress(nTDESBytesPerBlock);
                 }
                 // Handle the last block-read, it may have extra padding?
                 if (nLast != 0)	// If not evenly divisible....
@@ -642,7 +638,7 @@ namespace CryptAlgorithms
                 strMessage = ex.Message;
                 return false;
             }
-            CryptoStream csIn = new
+            CryptoStream csOut = new
                CryptoStream(fsOut, Encrypter, CryptoStreamMode.Write);
             CRYPT_HDR crhHDR = new CRYPT_HDR(strName, fsIn.Length);
             crhHDR.Write(fsOut);
@@ -653,15 +649,15 @@ namespace CryptAlgorithms
                 for (int i = 0; i < nBlockCount; i++)
                 {
                     byte[] inData = brIn.ReadBytes(nDESBytesPerBlock);
-                    csIn.Write(inData, 0, inData.Length);
+                    csOut.Write(inData, 0, inData.Length);
                     StepProgress(nDESBytesPerBlock);
                 }
             }
             finally
             {
-                csIn.FlushFinalBlock();
-                csIn.Flush();
-                csIn.Close();
+                csOut.FlushFinalBlock();
+                csOut.Flush();
+                csOut.Close();
                 brIn.Close();
             }
             return true;
