@@ -441,7 +441,7 @@ namespace WinFileM
 		/// </summary>
 		private void cDlgDateTimeInitialize()
 		{
-			int x = 0;
+			int iIndex = 0;
 			// The foreach keeps walking the array it started with, although m_strFiles is replaced
 			// below. The reduced array is what the All pass and the length test use.
 			foreach(string strFile in m_strFiles)
@@ -459,7 +459,7 @@ namespace WinFileM
 					btnAll.Enabled = true;
 				}
 
-				x++;
+				iIndex++;
 				FileInfo fi = new FileInfo(strFile);
 				DirectoryInfo di = new DirectoryInfo(strFile);
 				// A path is shown only if it is an existing file or folder. Others are skipped
@@ -491,19 +491,19 @@ namespace WinFileM
 						if(dr == DialogResult.No)
 						{
 							m_strFiles = cCommon.ReduceStringArray(m_strFiles,strFile);
-							x = 0;
+							iIndex = 0;
 						}
 						else
 						{
 							if(dr == DialogResult.OK)
 							{
-								x--;
+								iIndex--;
 								// Earlier items answered Yes or No are already removed, so this
 								// covers the current item and those after it. The first failed
 								// write ends the pass.
 								foreach(string strFile2 in m_strFiles)
 								{
-									x++;
+									iIndex++;
 									FileInfo fi2 = new FileInfo(strFile2);
 									if(fi2.Exists)
 									{
@@ -570,9 +570,9 @@ namespace WinFileM
 		private bool cDlgDateTime_setDateTime(DirectoryInfo di)
 		{
 			DateTime dt;
-			TimeSpan ts = new TimeSpan(0, 0, 1);
-			TimeSpan ts2 = new TimeSpan(1,0,0);
-			TimeSpan ts3 = new TimeSpan(-1,0,0);
+			TimeSpan tsOneSecond = new TimeSpan(0, 0, 1);
+			TimeSpan tsPlusOneHour = new TimeSpan(1,0,0);
+			TimeSpan tsMinusOneHour = new TimeSpan(-1,0,0);
 			try
 			{
 				// Files and subfolders are changed before the folder itself. The nested calls'
@@ -613,20 +613,20 @@ namespace WinFileM
 				// 10:15:03. A time before the file-time epoch throws here and is reported by the
 				// catch below.
 				long lt = dt2.ToFileTime();
-				if(lt % (long)10000000 != 0)
+				if(lt % TimeSpan.TicksPerSecond != 0)
 					{
-					lt += 10000000;
-					lt = (lt / 10000000) * (long)10000000;
+					lt += TimeSpan.TicksPerSecond;
+					lt = (lt / TimeSpan.TicksPerSecond) * TimeSpan.TicksPerSecond;
 					dt2 = DateTime.FromFileTime(lt);
 				}
 				if(radioButton1.Checked)
 				{
-					dt2 += ts2;
+					dt2 += tsPlusOneHour;
 				}
 
 				if(radioButton2.Checked)
 				{
-					dt2 += ts3;
+					dt2 += tsMinusOneHour;
 				}
 
 				// An odd second is moved up by one, so the result is always even. For example,
@@ -635,7 +635,7 @@ namespace WinFileM
 				{
 					if(dt2.Second % 2 != 0)
 					{
-						dt2 += ts;
+						dt2 += tsOneSecond;
 					}
 				}
 
@@ -690,9 +690,9 @@ namespace WinFileM
 		private bool cDlgDateTime_setDateTime(FileInfo fi)
 		{
 			DateTime dt;
-			TimeSpan ts = new TimeSpan(0,0,1);
-			TimeSpan ts2 = new TimeSpan(1,0,0);
-			TimeSpan ts3 = new TimeSpan(-1,0,0);
+			TimeSpan tsOneSecond = new TimeSpan(0,0,1);
+			TimeSpan tsPlusOneHour = new TimeSpan(1,0,0);
+			TimeSpan tsMinusOneHour = new TimeSpan(-1,0,0);
 			bool bReadOnlyCleared = false;
 			try
 			{
@@ -722,28 +722,28 @@ namespace WinFileM
 				// The rounding runs before the hour shift and the even-second step, so the parity
 				// test below sees whole seconds. For example, 10:15:02.5 rounds to 10:15:03, and
 				// the odd second then makes it 10:15:04.
-				if(lt % (long)10000000 != 0)
+				if(lt % TimeSpan.TicksPerSecond != 0)
 				{
-					lt += 10000000;
-					lt = (lt / 10000000) * (long)10000000;
+					lt += TimeSpan.TicksPerSecond;
+					lt = (lt / TimeSpan.TicksPerSecond) * TimeSpan.TicksPerSecond;
 					dt2 = DateTime.FromFileTime(lt);
 				}
  
 				if(radioButton1.Checked)
 				{
-					dt2 += ts2;
+					dt2 += tsPlusOneHour;
 				}
 
 				if(radioButton2.Checked)
 				{
-					dt2 += ts3;
+					dt2 += tsMinusOneHour;
 				}
 
 				if(chkboxSeconds.Checked)
 				{
 					if(dt2.Second % 2 != 0)
 					{
-						dt2 += ts;
+						dt2 += tsOneSecond;
 					}
 				}
 
