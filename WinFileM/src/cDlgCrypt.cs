@@ -393,10 +393,8 @@ namespace WinFileM {
                 iIndex++;
                 FileInfo fi = new FileInfo(strFile);
                 if (fi.Exists) {
-                    if (fi.Exists) {
-                        lblDirectory.Text = fi.DirectoryName;
-                        lblFile.Text = fi.Name;
-                    }
+                    lblDirectory.Text = fi.DirectoryName;
+                    lblFile.Text = fi.Name;
                     DialogResult result = this.ShowDialog();
                     if (result == DialogResult.Cancel) {
                         break;
@@ -553,19 +551,19 @@ namespace WinFileM {
         /// <returns>True after file has been encrypted successfully</returns>
         private bool cDlgCrypt_setEncrypt(FileInfo fi) {
             bool bResult = false;
-            string strInvalidKeyMessage = "";
+            string strMessage = "";
             m_cSysListView.FireMessageHandler(Resourcen.strEncrypting + " " + fi.Name, false);
             if (radioButtonDES.Checked == true) {
-                bResult = cryptMethod.DES_Encrypt(fi.FullName, fi.FullName + ".enc", out strInvalidKeyMessage, txtKeyDES.Text);
+                bResult = cryptMethod.DES_Encrypt(fi.FullName, fi.FullName + ".enc", out strMessage, txtKeyDES.Text);
             }
             if (radioButtonRC2.Checked == true) {
-                bResult = cryptMethod.RC2_Encrypt(fi.FullName, fi.FullName + ".enc", out strInvalidKeyMessage, txtKeyRC2.Text);
+                bResult = cryptMethod.RC2_Encrypt(fi.FullName, fi.FullName + ".enc", out strMessage, txtKeyRC2.Text);
             }
             if (radioButtonTDES.Checked == true) {
-                bResult = cryptMethod.TDES_Encrypt(fi.FullName, fi.FullName + ".enc", out strInvalidKeyMessage, txtKeyTDES.Text);
+                bResult = cryptMethod.TDES_Encrypt(fi.FullName, fi.FullName + ".enc", out strMessage, txtKeyTDES.Text);
             }
             if (radioButtonAES.Checked == true) {
-                bResult = cryptMethod.AES_Encrypt(fi.FullName, fi.FullName + ".enc", out strInvalidKeyMessage, txtKeyAES.Text);
+                bResult = cryptMethod.AES_Encrypt(fi.FullName, fi.FullName + ".enc", out strMessage, txtKeyAES.Text);
             }
            
             if (bResult) {
@@ -573,7 +571,7 @@ namespace WinFileM {
                 m_bRefreshNeeded = true;
             }
             else {
-                m_cSysListView.FireMessageHandler(strInvalidKeyMessage, true);
+                m_cSysListView.FireMessageHandler(strMessage, true);
             }
             return bResult;
         }
@@ -585,19 +583,19 @@ namespace WinFileM {
         /// <returns>True after file has been decrypted successfully</returns>
         private bool cDlgCrypt_setDecrypt(FileInfo fi) {
             bool bResult = false;
-            string strInvalidKeyMessage = "";
+            string strMessage = "";
             m_cSysListView.FireMessageHandler(Resourcen.strDecrypting + " " + fi.Name, false);
             if (radioButtonDES.Checked == true) {
-                bResult = cryptMethod.DES_Decrypt(fi.FullName, fi.FullName + ".dec", out strInvalidKeyMessage, txtKeyDES.Text);
+                bResult = cryptMethod.DES_Decrypt(fi.FullName, fi.FullName + ".dec", out strMessage, txtKeyDES.Text);
             }
             if (radioButtonRC2.Checked == true) {
-                bResult = cryptMethod.RC2_Decrypt(fi.FullName, fi.FullName + ".dec", out strInvalidKeyMessage, txtKeyRC2.Text);
+                bResult = cryptMethod.RC2_Decrypt(fi.FullName, fi.FullName + ".dec", out strMessage, txtKeyRC2.Text);
             }
             if (radioButtonTDES.Checked == true) {
-                bResult = cryptMethod.TDES_Decrypt(fi.FullName, fi.FullName + ".dec", out strInvalidKeyMessage, txtKeyTDES.Text);
+                bResult = cryptMethod.TDES_Decrypt(fi.FullName, fi.FullName + ".dec", out strMessage, txtKeyTDES.Text);
             }
             if (radioButtonAES.Checked == true) {
-                bResult = cryptMethod.AES_Decrypt(fi.FullName, fi.FullName + ".dec", out strInvalidKeyMessage, txtKeyAES.Text);
+                bResult = cryptMethod.AES_Decrypt(fi.FullName, fi.FullName + ".dec", out strMessage, txtKeyAES.Text);
             }
             
             if (bResult) {
@@ -605,7 +603,7 @@ namespace WinFileM {
                 m_bRefreshNeeded = true;
             }
             else {
-                m_cSysListView.FireMessageHandler(strInvalidKeyMessage, true);
+                m_cSysListView.FireMessageHandler(strMessage, true);
             }
             return bResult;
         }
