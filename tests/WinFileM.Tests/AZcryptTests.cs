@@ -103,10 +103,10 @@ namespace WinFileM.Tests
         {
             REFIID refiid = new REFIID("0123abcd-8000-FFFE-0102-a0b0c0d0e0f0");
 
-            Assert.Equal(0x0123abcd, refiid.x);
-            Assert.Equal(short.MinValue, refiid.s1);
-            Assert.Equal((short)-2, refiid.s2);
-            Assert.Equal(new byte[] { 0x01, 0x02, 0xa0, 0xb0, 0xc0, 0xd0, 0xe0, 0xf0 }, refiid.chars);
+            Assert.Equal(0x0123abcd, refiid.Data1);
+            Assert.Equal(short.MinValue, refiid.Data2);
+            Assert.Equal((short)-2, refiid.Data3);
+            Assert.Equal(new byte[] { 0x01, 0x02, 0xa0, 0xb0, 0xc0, 0xd0, 0xe0, 0xf0 }, refiid.Data4);
         }
     }
 }
